@@ -174,12 +174,12 @@ public static class Scenes
 		Track.CurveTrackPrefabs = Pieces("CurvedRoad");
 		Track.TerrainTrackPrefabs = Pieces("TerrainRoad");
 
-		// Four lanes 3 units wide; long vehicles keep to the middle of each side.
+		// Four lanes 3.5 units wide, two each way; long vehicles keep to the outer lanes.
 		Track.TrafficVehicles = new[] { Vehicle("Car", 2, 1.5f, 4), Vehicle("Van", 2, 2, 5) };
 		Track.TrafficLongVehicles = new[] { Vehicle("Truck", 2.5f, 3, 10), Vehicle("Bus", 2.5f, 3, 12) };
 		Track.Barricade = Vehicle("Barricade", 3, 1, 1);
-		Track.VehicleSpawnXCoordinates = new[] { -4.5f, -1.5f, 1.5f, 4.5f };
-		Track.VehicleLongSpawnXCoordinates = new[] { -3.0f, 3.0f };
+		Track.VehicleSpawnXCoordinates = new[] { -5.25f, -1.75f, 1.75f, 5.25f };
+		Track.VehicleLongSpawnXCoordinates = new[] { -5.25f, 5.25f };
 		Track.SpawnIntervalMinDistance = 40;
 		Track.SpawnIntervalMaxDistance = 80;
 	}

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Vatio.Filters;
+using zalvelio.autoracer;
 
 
 public class TrackManager : MonoBehaviour
@@ -202,6 +203,7 @@ public class TrackManager : MonoBehaviour
 				this.DistanceText.text = (this.PlayerDistanceIn10s * 0.01f).ToString ("F2");
 				AddScore (1);
 			}
+			this.SpeedText.text = Mathf.FloorToInt (BikeControl.Settings.CurrentSpeed).ToString ();
 
 			// 0.00833 is about 1/120, so this counter moves once per 120-unit track segment. For
 			// example, z - buffer = 250 gives floor(2.08) = 2. Each step recycles one track piece
@@ -663,13 +665,13 @@ public class TrackManager : MonoBehaviour
 
 		if (this.SharedObject.HasUserAuthenticatedByGPGS) 
 		{
-			Social.ReportScore ((long)this.SharedObject.GameData.PlayerTotalDistanceTraveled, "YOUR_LEADERBOARD_ID", null);
+			Social.ReportScore ((long)this.SharedObject.GameData.PlayerTotalDistanceTraveled, consts.leaderboard_the_great_indian_bike_challenge__chennai_edition, null);
 
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_1", (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_2", (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_3", (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_4", (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_5", (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_beginner_indian_biker, (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_trained_indian_biker, (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_racer_indian_biker, (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_expert_indian_biker, (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_zen_indian_biker, (float)(PlayerScore * 0.1f), null);
 		}
 	}
 

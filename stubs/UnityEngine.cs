@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
+		public virtual string name { get; set; }
 		internal bool Destroyed;
 
 		public static bool operator ==(Object A, Object B)
@@ -176,6 +176,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject;
+		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Transform transform => gameObject.transform;
 		public string tag => gameObject.tag;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();

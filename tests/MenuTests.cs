@@ -64,14 +64,17 @@ public class MenuTests
 		MenuController Menu = Game.Menu;
 		Click(Game, 1);
 		Assert.Equal("STEERING - CTRL", Menu.SteeringTypeText.text);
-		Click(Game, 0, 1, 2);
+		Click(Game, 0);
 		Assert.Equal("STEERING - TILT", Menu.SteeringTypeText.text);
+		Assert.True(Game.Saved.IsTiltEnabled);
+		Click(Game, 1);
 		Assert.Equal("MUSIC - OFF", Menu.MusicText.text);
+		Assert.False(Game.Saved.IsMusicOn);
+		Click(Game, 2);
 		Assert.Equal("SOUND - OFF", Menu.SoundText.text);
+		Assert.False(Game.Saved.IsSoundOn);
 		Assert.Equal("MusicOff", Menu.MusicButton.GetComponent<UnityEngine.UI.Image>().overrideSprite.name);
 		Assert.True(Menu.GetComponents<AudioSource>().All(s => s.mute));
-		GameData Saved = Game.Saved;
-		Assert.True(Saved.IsTiltEnabled && !Saved.IsMusicOn && !Saved.IsSoundOn);
 	}
 
 	[Fact]

@@ -57,9 +57,23 @@ public sealed class Play
 	}
 
 	/// <summary>
+	/// Runs frames until the condition holds, failing after the given game seconds.
+	/// </summary>
+	public void Until(System.Func<bool> Done, float Seconds = 120)
+	{
+		for (float Left = Seconds; !Done(); Left -= 0.1f)
+		{
+			Xunit.Assert.True(Left > 0, "still waiting after " + Seconds + " s");
+			Host.Do("wait 0.1");
+		}
+	}
+
+	public static T[] All<T>() where T : Component => Engine.SceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+
+	/// <summary>
 	/// The menu screen whose canvas is showing.
 	/// </summary>
-	public string Screen => new[] { Menu.LaunchCanvas, Menu.SettingsCanvas, Menu.GarageCanvas, Menu.ModeCanvas, Menu.FreeCashCanvas, Menu.WheelsCanvas, Menu.TimeTrialCanvas }.Single(c => c.gameObject.activeSelf).gameObject.name;
+	public string Screen => new[] { Menu.LaunchCanvas, Menu.SettingsCanvas, Menu.GarageCanvas, Menu.ModeCanvas, Menu.FreeCashCanvas, Menu.WheelsCanvas, Menu.TimeTrialCanvas }.Single(c => c.gameObject.activeSelf).name;
 
 	static int Answer()
 	{
