@@ -38,6 +38,11 @@ public class MNPopup
 	/// </summary>
 	public static void Answer(MNDialogResult Result)
 	{
+		if (Open.Count == 0)
+		{
+			Console.WriteLine("No popup is open");
+			return;
+		}
 		MNPopup Popup = Open[Open.Count - 1];
 		Open.Remove(Popup);
 		Popup.Answered(Result);

@@ -178,7 +178,6 @@ namespace UnityEngine
 		public GameObject gameObject;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Transform transform => gameObject.transform;
-		public string tag => gameObject.tag;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 	}
@@ -338,8 +337,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject;
-		public BoxCollider collider;
-		public Transform transform => gameObject.transform;
 	}
 
 	public struct RaycastHit
@@ -375,8 +372,8 @@ namespace UnityEngine
 			}
 			foreach ((BoxCollider A, BoxCollider B) in Now.Where(p => !Touching.Contains(p)).ToList())
 			{
-				Engine.Send(A.gameObject, "OnCollisionEnter", new Collision { gameObject = B.gameObject, collider = B });
-				Engine.Send(B.gameObject, "OnCollisionEnter", new Collision { gameObject = A.gameObject, collider = A });
+				Engine.Send(A.gameObject, "OnCollisionEnter", new Collision { gameObject = B.gameObject });
+				Engine.Send(B.gameObject, "OnCollisionEnter", new Collision { gameObject = A.gameObject });
 			}
 			Touching = Now;
 		}
@@ -416,7 +413,7 @@ namespace UnityEngine
 	{
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static bool HasQuit;
-		public static int FrameCount;
+		internal static int FrameCount;
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> Fresh = new List<MonoBehaviour>();
 		internal static readonly List<Object> Doomed = new List<Object>();
