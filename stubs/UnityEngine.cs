@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			GameObject Source = Original as GameObject ?? ((Component)(Object)Original).gameObject;
 			var Map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			GameObject Copy = CopyTree(Source, null, Map);
+			CopyTree(Source, null, Map);
 			foreach (Component Part in Map.Values.OfType<Component>())
 			{
 				Remap(Part, Map);
@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static T Instantiate<T>(T Original, Vector3 Position, Quaternion Rotation) where T : Object
 		{
 			T Copy = Instantiate(Original);
-			Transform Root = Copy as Transform ?? (Copy as GameObject)?.transform ?? ((Component)(Object)Copy).transform;
+			Transform Root = (Copy as GameObject)?.transform ?? ((Component)(Object)Copy).transform;
 			Root.position = Position;
 			Root.rotation = Rotation;
 			return Copy;
@@ -484,7 +484,9 @@ namespace UnityEngine
 			FrameCount++;
 			Time.deltaTime = Step * Time.timeScale;
 			AwakePending();
-			foreach (MonoBehaviour Item in Running())
+			// Behaviours made during the frame wait for the next; Send skips those destroyed or deactivated meanwhile.
+			List<MonoBehaviour> Running = Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<MonoBehaviour>()).Where(b => b.Awoken && b.enabled).ToList();
+			foreach (MonoBehaviour Item in Running)
 			{
 				if (!Item.Started)
 				{
@@ -492,10 +494,10 @@ namespace UnityEngine
 					Send(Item, "Start");
 				}
 			}
-			foreach (MonoBehaviour Item in Running())
+			foreach (MonoBehaviour Item in Running)
 				Send(Item, "FixedUpdate");
 			Physics.Step();
-			foreach (MonoBehaviour Item in Running())
+			foreach (MonoBehaviour Item in Running)
 				Send(Item, "Update");
 			foreach (Coroutine Routine in Routines.ToList())
 			{
@@ -518,9 +520,6 @@ namespace UnityEngine
 				LoadScene(Name);
 			}
 		}
-
-		// Behaviours that are started and updated this frame; objects made during it wait for the next.
-		static List<MonoBehaviour> Running() => Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<MonoBehaviour>()).Where(b => b.Awoken && b.enabled && !b.Destroyed).ToList();
 
 		internal static void AwakePending()
 		{
