@@ -44,9 +44,18 @@ public class SharedObject : MonoBehaviour
 	public void SaveGameData()
 	{
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream fileStream = File.Create(Application.persistentDataPath + "/SavedGames.gd");
-		binaryFormatter.Serialize(fileStream, GameData);
-		fileStream.Close();
+		// The save is written beside the last one and takes its place only once whole, so a write
+		// that fails leaves the last save as it was.
+		FileStream fileStream = File.Create(Application.persistentDataPath + "/SavedGames.gd.tmp");
+		try
+		{
+			binaryFormatter.Serialize(fileStream, GameData);
+		}
+		finally
+		{
+			fileStream.Close();
+		}
+		File.Move(Application.persistentDataPath + "/SavedGames.gd.tmp", Application.persistentDataPath + "/SavedGames.gd", true);
 	}
 
 	public void LoadGameData()
@@ -55,8 +64,20 @@ public class SharedObject : MonoBehaviour
 		{
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			FileStream fileStream = File.Open(Application.persistentDataPath + "/SavedGames.gd", FileMode.Open);
-			GameData = (GameData)binaryFormatter.Deserialize(fileStream);
-			fileStream.Close();
+			try
+			{
+				GameData = (GameData)binaryFormatter.Deserialize(fileStream);
+			}
+			catch (Exception)
+			{
+				// A save cut short, or written for another form of GameData, can't be read. The
+				// game starts afresh rather than leave GameData null for every scene.
+				GameData = new GameData();
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 		else
 		{

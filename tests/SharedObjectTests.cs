@@ -33,6 +33,11 @@ public class SharedObjectTests
 		GameData Loaded = Started(Folder).GameData;
 		Assert.Equal(42, Loaded.TotalCash);
 		Assert.False(Loaded.IsMusicOn);
+
+		// A save cut short, as by a crash while writing, can't be read: the game starts afresh.
+		string Save = Path.Combine(Folder, "SavedGames.gd");
+		File.WriteAllBytes(Save, File.ReadAllBytes(Save)[..100]);
+		Assert.Equal(0, Started(Folder).GameData.TotalCash);
 	}
 
 	[Fact]
