@@ -249,6 +249,16 @@ public class MenuController : MonoBehaviour {
         HasAdShown = true;
     }
 
+    /// <summary>
+    /// The interstitial is a native object like the banner, so it goes when this scene does.
+    /// </summary>
+    private void OnDestroy() {
+        if (AdView != null) {
+            AdView.OnAdClosed -= HandleAdClosed;
+            AdView.Destroy();
+        }
+    }
+
     private void SavePositions(Vector3[] Positions, GameObject[] Objects) {
         for (int Loop = 0; Loop < Objects.Length; Loop++) {
             Vector3 OrgPosition = Objects[Loop].transform.localPosition;

@@ -177,6 +177,16 @@ public class TrackManager : MonoBehaviour
 		BringHomePlayButtons ();
 	}
 
+	// The interstitial is a native object like the banner, so it goes when this scene does.
+	void OnDestroy()
+	{
+		if (AdView != null)
+		{
+			AdView.OnAdClosed -= HandleAdClosed;
+			AdView.Destroy ();
+		}
+	}
+
 	private void InitBike()
 	{
 		PlayerBike = (Instantiate (BikePrefabs [this.SharedObject.GameData.BikeModelIndex])).transform;

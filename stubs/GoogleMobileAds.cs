@@ -46,6 +46,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest Request) => Loaded = true;
 		public bool IsLoaded() => Loaded;
+		public void Destroy() => Console.WriteLine("Interstitial destroyed");
 
 		public void Show()
 		{

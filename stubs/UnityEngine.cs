@@ -586,6 +586,8 @@ namespace UnityEngine
 			var Item = (GameObject)Target;
 			foreach (Transform Child in Item.transform.Children.ToList())
 				DestroyNow(Child.gameObject);
+			foreach (MonoBehaviour Each in Item.Components.OfType<MonoBehaviour>().Where(b => b.Awoken).ToList())
+				Send(Each, "OnDestroy");
 			foreach (Component Each in Item.Components)
 				Each.Destroyed = true;
 			Item.transform.SetParent(null);
