@@ -415,6 +415,7 @@ public class TrackManager : MonoBehaviour
 
 		ScoreValueText.text = "0";
 		CloseCallValueText.text = "0";
+		CoinsText.text = "0";
 
 		GameOverTitleText = GameOverText;
 
