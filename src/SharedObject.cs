@@ -21,7 +21,7 @@ public class SharedObject : MonoBehaviour
 	private void Start()
 	{
 		HasUserAuthenticatedByGPGS = false;
-		UnityEngine.Object.DontDestroyOnLoad(this);
+		DontDestroyOnLoad(this);
 		LoadGameData();
 		CheckIfNewVersion();
 	}

@@ -138,9 +138,9 @@ public class TrackManager : MonoBehaviour
 		AdBanner.LoadAd(request);
 
 
-		SharedObject = ((GameObject)GameObject.FindGameObjectWithTag("SharedObject")).GetComponent<SharedObject>();
+		SharedObject = GameObject.FindGameObjectWithTag("SharedObject").GetComponent<SharedObject>();
 
-		AudioManagers = base.GetComponents<AudioSource>();
+		AudioManagers = GetComponents<AudioSource>();
 
 		RunningVehicles = new List<TrafficVehicle>();
 
@@ -676,13 +676,13 @@ public class TrackManager : MonoBehaviour
 
 		if (this.SharedObject.HasUserAuthenticatedByGPGS) 
 		{
-			Social.ReportScore ((long)this.SharedObject.GameData.PlayerTotalDistanceTraveled, consts.leaderboard_the_great_indian_bike_challenge__chennai_edition, null);
+			Social.ReportScore (this.SharedObject.GameData.PlayerTotalDistanceTraveled, consts.leaderboard_the_great_indian_bike_challenge__chennai_edition, null);
 
-			Social.ReportProgress (consts.achievement_beginner_indian_biker, (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress (consts.achievement_trained_indian_biker, (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress (consts.achievement_racer_indian_biker, (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress (consts.achievement_expert_indian_biker, (float)(PlayerScore * 0.1f), null);
-			Social.ReportProgress (consts.achievement_zen_indian_biker, (float)(PlayerScore * 0.1f), null);
+			Social.ReportProgress (consts.achievement_beginner_indian_biker, PlayerScore * 0.1f, null);
+			Social.ReportProgress (consts.achievement_trained_indian_biker, PlayerScore * 0.1f, null);
+			Social.ReportProgress (consts.achievement_racer_indian_biker, PlayerScore * 0.1f, null);
+			Social.ReportProgress (consts.achievement_expert_indian_biker, PlayerScore * 0.1f, null);
+			Social.ReportProgress (consts.achievement_zen_indian_biker, PlayerScore * 0.1f, null);
 		}
 	}
 
