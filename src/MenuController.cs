@@ -979,15 +979,15 @@ public class MenuController : MonoBehaviour {
     /// four scores also appear one by one in slots 3 to 6.
     /// </summary>
     private void SetHighscoreTexts() {
-        int[] PolicescoreArray = new int[4];
-        PolicescoreArray[0] = SharedObject.GameData.Score3;
-        PolicescoreArray[1] = SharedObject.GameData.Score4;
-        PolicescoreArray[2] = SharedObject.GameData.Score5;
-        PolicescoreArray[3] = SharedObject.GameData.Score6;
+        int[] TimeTrialScores = new int[4];
+        TimeTrialScores[0] = SharedObject.GameData.Score3;
+        TimeTrialScores[1] = SharedObject.GameData.Score4;
+        TimeTrialScores[2] = SharedObject.GameData.Score5;
+        TimeTrialScores[3] = SharedObject.GameData.Score6;
 
         HighScoreTexts[0].text = "" + SharedObject.GameData.Score1;
         HighScoreTexts[1].text = "" + SharedObject.GameData.Score2;
-        HighScoreTexts[2].text = "" + Mathf.Max(PolicescoreArray);
+        HighScoreTexts[2].text = "" + Mathf.Max(TimeTrialScores);
         HighScoreTexts[3].text = "" + SharedObject.GameData.Score3;
         HighScoreTexts[4].text = "" + SharedObject.GameData.Score4;
         HighScoreTexts[5].text = "" + SharedObject.GameData.Score5;

@@ -484,20 +484,20 @@ public class TrackManager : MonoBehaviour
 	{
 		TrafficVehicle spawnedVehicle = GetATrafficVehicle (ZDistanceFromPlayerBike);
 
-		bool IsMyTrack = false;
+		bool IsOncoming = false;
 
 		// In TWO_WAY mode, a vehicle on the right side (positive x offset) drives toward the
 		// player at -10 z. All other vehicles are turned 180 degrees and drive away at +10 z.
 		if (TrackMode == TrackManager.TrackModes.TWO_WAY && spawnedVehicle.IsOnRightSideTrack == true) 
 		{
-			IsMyTrack = true;
+			IsOncoming = true;
 		}
 
 		// This is how far the bike is into its current 120-unit segment. The curve checks below
 		// use it to hide traffic that would sit on a curved piece.
 		float deltaDistance = PlayerBike.position.z - (PlayerDistanceIn120s * 120.0f);
 
-		if (IsMyTrack) 
+		if (IsOncoming) 
 		{
 			spawnedVehicle.Speed = new Vector3 (0f, 0f, -10.0f);
 
@@ -609,9 +609,9 @@ public class TrackManager : MonoBehaviour
 		// This picks the piece type from a fixed cycle of six segments rather than at random.
 		// Position 0 shifts the road 15 units along x and starts a new prefab set. Position 5
 		// places a curve that leads into that shift.
-		int randomPlaceHolder = PlayerDistanceIn120s % 6;
+		int cyclePosition = PlayerDistanceIn120s % 6;
 
-		if (randomPlaceHolder == 0) 
+		if (cyclePosition == 0) 
 		{
 			IsMyCurrentTrackCurved = true;
 			TrackIndex = UnityEngine.Random.Range (0, NormalTrackPrefabs.Length);
@@ -620,7 +620,7 @@ public class TrackManager : MonoBehaviour
 			// is placed at z = 4 * 120 = 480.
 			return Instantiate (TerrainTrackPrefabs [TrackIndex], new Vector3 (TrackXIndex * 15.0f, 0, (PlayerDistanceIn120s + 1) * 120.0f), Quaternion.identity);
 		} 
-		else if (randomPlaceHolder == 5) 
+		else if (cyclePosition == 5) 
 		{
 			IsMyNextTrackCurved = true;
 			return Instantiate (CurveTrackPrefabs [TrackIndex], new Vector3 (TrackXIndex * 15.0f, 0, (PlayerDistanceIn120s + 1) * 120.0f), Quaternion.identity);
