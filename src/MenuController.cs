@@ -6,6 +6,7 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using zalvelio.autoracer;
 
 /// <summary>
 /// Drives the main menu as a state machine over MenuScreenStates. A button press plays an exit
@@ -627,7 +628,7 @@ public class MenuController : MonoBehaviour {
                         break;
                     case 10:
                         if (SharedObject.HasUserAuthenticatedByGPGS) {
-                            PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_ID_PLACEHOLDER");
+                            PlayGamesPlatform.Instance.ShowLeaderboardUI(consts.leaderboard_the_great_indian_bike_challenge__chennai_edition);
                         } else {
                             new MobileNativeMessage("Google Play Game Services", "You need to be logged into Google Play Game Services");
                             LoginIntoGPGS();
