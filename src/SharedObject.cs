@@ -46,7 +46,8 @@ public class SharedObject : MonoBehaviour
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
 		// The save is written beside the last one and takes its place only once whole, so a write
 		// that fails leaves the last save as it was.
-		FileStream fileStream = File.Create(Application.persistentDataPath + "/SavedGames.gd.tmp");
+		string tempPath = Application.persistentDataPath + "/SavedGames.gd.tmp";
+		FileStream fileStream = File.Create(tempPath);
 		try
 		{
 			binaryFormatter.Serialize(fileStream, GameData);
@@ -55,7 +56,7 @@ public class SharedObject : MonoBehaviour
 		{
 			fileStream.Close();
 		}
-		File.Move(Application.persistentDataPath + "/SavedGames.gd.tmp", Application.persistentDataPath + "/SavedGames.gd", true);
+		File.Move(tempPath, Application.persistentDataPath + "/SavedGames.gd", true);
 	}
 
 	public void LoadGameData()
